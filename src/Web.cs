@@ -140,7 +140,7 @@ public class Web : MonoBehaviour
             callback(code, req);
 
         if (code != ResponseCode.SUCCESS)
-            Web.onCommunicationError(ResponseCode.NO_NETWORK_CONNECTION);
+            Web.onCommunicationError(code);
     }
 
     private static ResponseCode ProcessResponse(WWW request)

@@ -71,7 +71,11 @@ namespace UnityEngine
         /// <summary>Clears the scene and the engine's state.</summary>
         public static void Reset()
         {
-            foreach (var go in objects) go.destroyed = true;
+            foreach (var go in objects)
+            {
+                go.destroyed = true;
+                foreach (var c in go.components) c.destroyed = true;
+            }
             objects.Clear();
             destroyQueue.Clear();
             prefabs.Clear();

@@ -32,17 +32,35 @@ namespace Sticky.Utils
 	        {"</", "<\\/" },
 	    };
 		
+		private JSReceiver receiver;
+		private bool responded;
+
 		protected sealed override IEnumerator RunRequest()
 		{
-			yield break;
+			responded = false;
+			onComplete += OnComplete;
+			receiver = JSReceiver.Create(OnResponse);
+
+			if (Application.isEditor)
+				receiver.OnJSResponse(GetEditorResponse());
+			else
+				Application.ExternalEval(CreateJavascript(receiver.name, GetScript()));
+
+			while (!responded)
+				yield return null;
 		}
 
 		private void OnComplete(Request<T> req)
 		{
+			onComplete -= OnComplete;
+			if (receiver != null)
+				receiver.Destroy();
 		}
 
 		private void OnResponse(string message)
 		{
+			result = ParseResponse(message);
+			responded = true;
 		}
 
 		protected virtual string GetEditorResponse()

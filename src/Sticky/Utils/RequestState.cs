@@ -1,0 +1,4 @@
+namespace Sticky.Utils
+{
+	public enum RequestState { PENDING, PAUSED, CANCELLED, DONE }
+}
