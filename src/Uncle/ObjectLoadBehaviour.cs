@@ -1,0 +1,4 @@
+namespace Uncle
+{
+	public enum ObjectLoadBehaviour { AnywhereInSpawnRadius, EdgeOfSpawnRadius, OutOfLineOfSignt }
+}
