@@ -1,0 +1,4 @@
+namespace Uncle
+{
+	public enum DamageType { Generic, Bullet, Explosion, Collision, Fire }
+}

@@ -1,0 +1,12 @@
+namespace Uncle
+{
+	public class EntityDiedEvent
+	{
+		public EntityDiedEvent(DamageInfo info)
+		{
+			Info = info;
+		}
+
+		public DamageInfo Info { get; private set; }
+	}
+}
