@@ -90,6 +90,11 @@ namespace UnityEngine
             return Engine.objects.FirstOrDefault(go => go.name == name && go.activeInHierarchy);
         }
 
+        public static GameObject[] FindGameObjectsWithTag(string tag)
+        {
+            return Engine.objects.Where(go => go.tag == tag && go.activeInHierarchy).ToArray();
+        }
+
         public static GameObject FindWithTag(string tag)
         {
             return Engine.objects.FirstOrDefault(go => go.tag == tag && go.activeInHierarchy);

@@ -1,0 +1,7 @@
+namespace Uncle
+{
+	public interface IUnlockable
+	{
+		bool IsUnlocked { get; }
+	}
+}

@@ -1,0 +1,4 @@
+namespace Uncle
+{
+	public enum UnlockableItem { LaserCutter }
+}
