@@ -75,7 +75,7 @@ namespace Game.Tests
             Engine.RunUntil(() => answer != null, 10);
             Assert.Equal("page says 2", answer);
             Engine.RunFrame();
-            Assert.Null(GameObject.Find("JSReceiver_0"));
+            Assert.Equal(0, JSReceiver.groupingTransform.childCount);
         }
 
         class WaitingRequest : JSRequest<int>
