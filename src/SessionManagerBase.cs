@@ -157,7 +157,10 @@ public class SessionManagerBase : MonoBehaviour
     private void OnUserLoggedOut()
     {
         if (string.IsNullOrEmpty(userId))
+        {
+            status = Status.LOGGED_OUT;
             return;
+        }
 
         Debug.Log("[SESSION] User logged out.");
         userId = null;

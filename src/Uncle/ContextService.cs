@@ -9,7 +9,7 @@ namespace Uncle
 	{
 		public static Object Instantiate(Object original)
 		{
-			return Object.Instantiate(original);
+			return original == null ? null : Object.Instantiate(original);
 		}
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)

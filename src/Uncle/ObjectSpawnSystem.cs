@@ -379,15 +379,15 @@ namespace Uncle
 			for (int cycle = 0; cycle < SPAWN_TARGET_RANDOM_MAX_CYCLES; cycle++)
 			{
 				SpawnableObject selected = null;
-				// The integer Range gives 0 to 99. With weights 30 and 70, rolls 0–30 pick the
-				// first and 31–99 pick the second, after 30 is subtracted.
+				// The integer Range gives 0 to 99. With weights 30 and 70, rolls 0–29 pick the
+				// first and 30–99 pick the second, after 30 is subtracted.
 				int random = UnityEngine.Random.Range(0, 100);
 
 				// We move through the range subtracting the weight each iteration
 				// Once we find the section of the range we're in, we've got the random object
 				foreach (SpawnableObject spawn in route.Configuration.Spawnable)
 				{
-					if (random <= spawn.Weight)
+					if (random < spawn.Weight)
 					{
 						selected = spawn;
 						break;
@@ -535,7 +535,7 @@ namespace Uncle
 
 				foreach (GameObject go in route.Key.ActiveObjects)
 				{
-					var to = go.transform.position.x0z() - position;
+					var to = go.transform.position.x0z() - position.x0z();
 					var distance = to.sqrMagnitude;
 					
 					if (distance < minDistance * minDistance)

@@ -23,9 +23,11 @@ namespace Game.Tests
             public void StopService() { Running = false; }
         }
 
-        public class Greeter : FlowAction
+        public class Greeter : FlowAction, ILayerStackInteractor
         {
             public static List<string> Log = new List<string>();
+            public static FlowLayerStack Stack;
+            public void RegisterFlowLayerStack(FlowLayerStack flowLayerStack) { Stack = flowLayerStack; }
             protected override void OnActivate() { Log.Add("activate"); }
             protected override void OnStartInteractivity() { Log.Add("interactive"); }
             protected override void OnDestroy() { Log.Add("destroy"); }
@@ -49,6 +51,7 @@ namespace Game.Tests
         public FlowTests()
         {
             Greeter.Log.Clear();
+            Greeter.Stack = null;
             Fader.Log.Clear();
             foreach (var name in new[] { "P", "Q" })
             {
@@ -104,6 +107,7 @@ namespace Game.Tests
             Assert.Equal(new[] { "A" }, activated);
             Assert.Equal(11, GameObject.Find("P(Clone)").GetComponent<Camera>().depth);
             Assert.Equal(new[] { "activate", "interactive" }, Greeter.Log);
+            Assert.Same(stack, Greeter.Stack);
             Assert.True(radio.Running);
 
             Raise<Next>(layer);
@@ -125,7 +129,8 @@ namespace Game.Tests
         {
             FlowState a = State("A"), b = State("B");
             On<Next>(a, b);
-            var below = Start(Layer("{}", a, b));
+            var below = Start(Layer("{\"actions\":[\"" + typeof(Greeter).FullName + "\"]}", a, b));
+            Assert.Equal(new[] { "activate", "interactive" }, Greeter.Log);
             string filter = "{\"filter\":{\"mapping\":[{\"from\":{\"typeName\":\"" + typeof(Close).FullName + "\"},\"to\":{\"typeName\":\"" + typeof(Next).FullName + "\"}}]}}";
             stack.PushLayer(Layer(filter, State("C")));
             Engine.RunUntil(() => !stack.IsTransitioning);

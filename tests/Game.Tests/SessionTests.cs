@@ -25,6 +25,8 @@ namespace Game.Tests
                 Engine.RunUntil(() => !SessionManagerBase.busy);
                 Assert.False(SessionManagerBase.loggedIn);
                 Assert.Null(SessionManagerBase.userId);
+                SessionManagerBase.Logout();
+                Assert.True(Engine.RunUntil(() => !SessionManagerBase.busy, 10));
                 Assert.Equal((1, 1), (logins, logouts));
             }
             finally

@@ -22,7 +22,7 @@ namespace Game.Tests
         }
 
         /// <summary>A route along +z through the given node positions, with its configurator set from JSON.</summary>
-        static Route MakeRoute(string configuration, float[] nodes, string route = "{}", float x = 0)
+        static Route MakeRoute(string configuration, float[] nodes, string route = "{}", float x = 0, float y = 0)
         {
             var config = ScriptableObject.CreateInstance<SpawnableObjectsConfigurator>();
             JsonUtility.FromJsonOverwrite("{\"spawnableObjects\":[{\"type\":\"Cars/car\",\"weight\":100},{\"type\":\"Cars/van\",\"weight\":100}],"
@@ -30,7 +30,7 @@ namespace Game.Tests
             JsonUtility.FromJsonOverwrite(configuration, config);
             var go = Create("route");
             foreach (float z in nodes) Create("node").transform.SetParent(go.transform);
-            for (int i = 0; i < nodes.Length; i++) go.transform.GetChild(i).position = new Vector3(x, 0, nodes[i]);
+            for (int i = 0; i < nodes.Length; i++) go.transform.GetChild(i).position = new Vector3(x, y, nodes[i]);
             var r = Set(go.AddComponent<Route>(), "configuration", config);
             JsonUtility.FromJsonOverwrite(route, r);
             Engine.RunFrame();
@@ -71,12 +71,14 @@ namespace Game.Tests
         [Fact]
         public void SpawnOrdersPickTheirEntries()
         {
-            var nodes = Enumerable.Range(0, 20).Select(i => i * 3f).ToArray();
-            var weighted = MakeRoute("{\"spawnOrder\":1}", nodes);
-            Assert.Equal(19, weighted.NumActive);
+            var nodes = Enumerable.Range(0, 300).Select(i => i * 3f).ToArray();
+            var weighted = MakeRoute("{\"spawnOrder\":1,\"spawnableObjects\":[{\"type\":\"Cars/van\",\"weight\":0},{\"type\":\"Cars/car\",\"weight\":100}]," + Far, nodes);
+            Assert.Equal(300, weighted.NumActive);
             Assert.All(weighted.ActiveObjects, o => Assert.Equal("car(Clone)", o.name));
-            var random = MakeRoute("{\"spawnOrder\":2," + Far, nodes, "{}", 500);
+            string misspelt = "{\"type\":\"Cars/sedna\",\"weight\":100},{\"type\":\"Cars/car\",\"weight\":100},{\"type\":\"Cars/van\",\"weight\":100}";
+            var random = MakeRoute("{\"spawnOrder\":2,\"spawnableObjects\":[" + misspelt + "]," + Far, nodes, "{}", 500);
             Assert.Equal(new[] { "car(Clone)", "van(Clone)" }, random.ActiveObjects.Select(o => o.name).Distinct().OrderBy(n => n));
+            Assert.Empty(Engine.errors);
         }
 
         [Fact]
@@ -85,6 +87,9 @@ namespace Game.Tests
             Assert.Equal(new float[] { 0, 3 }, Positions(MakeRoute("{\"spawnOrder\":1}", new float[] { 0, 1, 3, 50 })));
             Assert.Equal(new float[] { 0, 6, 50 }, Positions(MakeRoute("{\"spawnOrder\":1,\"spawnCondition\":1,\"density\":5," + Far, new float[] { 0, 4, 6, 50 }, "{}", 500)));
             Assert.Equal(2, MakeRoute("{\"spawnOrder\":1,\"spawnCondition\":2,\"targetCount\":2," + Far, new float[] { 0, 10, 20, 30 }, "{}", -500).NumActive);
+            var bridge = MakeRoute("{\"spawnOrder\":1," + Far, new float[] { 0, 10, 20, 30, 40 }, "{}", 250, 6);
+            Engine.RunFrames(10);
+            Assert.Equal(new float[] { 0, 10, 20, 30, 40 }, Positions(bridge));
         }
 
         [Fact]

@@ -77,6 +77,7 @@ namespace Sticky.Utils.Flow {
         actionInstances.Add(action);
         action.RegisterCommunicationChannel(RootCommunicationChannel);
         action.Activate();
+        if (IsInteractive) action.EnableInteraction();
       }
     }
 

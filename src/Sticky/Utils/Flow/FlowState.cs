@@ -127,6 +127,9 @@ namespace Sticky.Utils.Flow {
     public override void RegisterFlowLayerStack(FlowLayerStack flowLayerStack) {
       base.RegisterFlowLayerStack(flowLayerStack);
       AssignStack();
+      foreach (FlowAction action in actionInstances) {
+        if (action is ILayerStackInteractor) (action as ILayerStackInteractor).RegisterFlowLayerStack(flowLayerStack);
+      }
     }
 
     protected override void OnStartInteractivity() {
