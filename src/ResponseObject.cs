@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using UnityEngine;
 
-public class ResponseObject : MonoBehaviour
+public class ResponseObject
 {
     public enum ResponseCode
     {

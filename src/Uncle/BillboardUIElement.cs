@@ -23,7 +23,7 @@ namespace Uncle
 
 		protected void LateUpdate()
 		{
-            if (cameraTransform == null)
+            if (cameraTransform == null && Camera.main != null)
             {
                 cameraTransform = Camera.main.transform;
             }

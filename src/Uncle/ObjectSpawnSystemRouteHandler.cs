@@ -77,9 +77,9 @@ namespace Uncle
 			// The larger radius is used, so the bounds hold both the spawn and removal areas.
 			float radius = Mathf.Max(route.Configuration.SpawnRadius, route.Configuration.RemoveRadius);
 
-			// Expand grows the size by this amount, so each side moves by half. A radius of 60
-			// adds 30 per side, with no vertical growth.
-			bounds.Expand(new Vector3(radius, 0.0f, radius));
+			// Expand grows the size by this amount, so each side moves by half. Twice the radius
+			// adds the radius per side, with no vertical growth.
+			bounds.Expand(new Vector3(radius * 2.0f, 0.0f, radius * 2.0f));
 
 			return bounds;
 		}

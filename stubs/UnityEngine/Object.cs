@@ -19,12 +19,15 @@ namespace UnityEngine
 
         public static bool operator ==(Object a, Object b)
         {
-            bool aNull = ReferenceEquals(a, null) || a.destroyed, bNull = ReferenceEquals(b, null) || b.destroyed;
+            bool aNull = IsMissing(a), bNull = IsMissing(b);
             if (aNull || bNull) return aNull && bNull;
             return ReferenceEquals(a, b);
         }
 
         public static bool operator !=(Object a, Object b) { return !(a == b); }
+
+        /// <summary>Destroyed, or a component made with new and never attached, which has no engine object.</summary>
+        static bool IsMissing(Object o) { return ReferenceEquals(o, null) || o.destroyed || (o is Component c && ReferenceEquals(c.gameObject, null)); }
 
         public static implicit operator bool(Object o) { return o != null; }
 

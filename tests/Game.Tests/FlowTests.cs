@@ -164,6 +164,16 @@ namespace Game.Tests
             Assert.True(stack.IsTransitioning);
             Assert.Throws<Exception>(() => stack.PushLayer(Layer("{}", State("C"))));
             Assert.Throws<Exception>(() => stack.PopLayer());
+
+            // A pushed layer whose data is not yet initialized still counts as a running transition.
+            Engine.RunUntil(() => !stack.IsTransitioning);
+            var waiting = Layer("{}", State("W"));
+            waiting.gameObject.SetActive(false);
+            stack.PushLayer(waiting);
+            Engine.RunFrames(2);
+            Assert.Throws<Exception>(() => stack.PushLayer(Layer("{}", State("C"))));
+            Assert.Throws<Exception>(() => stack.PopLayer());
+            Assert.Equal(1, stack.LayerCount);
         }
 
         [Fact]

@@ -122,6 +122,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void FailedDownloadIsNotRetriedInALoop()
+        {
+            Publish(Path.Combine(ServedFolder, "Localization"), 9, "Web");
+            File.WriteAllText(Path.Combine(ServedFolder, "Localization", "fr-fr.json"), "{\"Menu\":");
+            Load();
+            Assert.True(Engine.RunUntil(() => !Localization.FinishedDownload, 1000));
+            Assert.True(Engine.RunUntil(() => Localization.FinishedDownload, 1000));
+            Assert.False(Engine.RunUntil(() => !Localization.FinishedDownload, 300));
+            Assert.Equal("Main menu", Text("title"));
+        }
+
+        [Fact]
         public void FailedWebFetchKeepsTheLoadedTranslations()
         {
             Configuration.WebLocalizationURL = "http://127.0.0.1:1/Localization/index.json";

@@ -47,6 +47,10 @@ namespace Game.Tests
             var route = MakeRoute("{}", new float[] { 0, 10, 20, 30 });
             Assert.Equal(new float[] { 0, 10 }, Positions(route));
             Assert.Equal(new[] { "car(Clone)", "van(Clone)" }, route.ActiveObjects.Select(o => o.name));
+            // The bounds reach the remove radius beyond the last node, and the camera is within the remove radius of them.
+            camera.transform.position = new Vector3(0, 0, 530);
+            Engine.RunFrame();
+            Assert.Equal(2, route.NumActive);
             camera.transform.position = new Vector3(0, 0, 1000);
             Engine.RunFrame();
             Assert.Equal(0, route.NumActive);

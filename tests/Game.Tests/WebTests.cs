@@ -95,6 +95,7 @@ namespace Game.Tests
         public void ResponseObjectIsCreatedFromAHashtable()
         {
             var response = ResponseObject.Create(new Hashtable { { "code", "-2" }, { "message", "login first" }, { "data", 7 } });
+            Assert.False(response == null);
             Assert.Equal(ResponseObject.ResponseCode.NOT_LOGGED_IN, response.code);
             Assert.Equal("login first", response.message);
             Assert.Equal(7, response.data);

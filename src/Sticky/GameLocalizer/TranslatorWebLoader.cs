@@ -52,10 +52,17 @@ namespace Sticky.GameLocalizer
 							// Waits for each download in turn, so N images cost N sequential round
 							// trips.
 							yield return loadImage;
+							if (!string.IsNullOrEmpty(loadImage.error))
+							{
+								Debug.LogError("[Localization] Image download failed: " + url + "\n" + loadImage.error);
+								loadImage.Dispose();
+								continue;
+							}
 							// The 2x2 size is only a placeholder; LoadImageIntoTexture resizes it
 							// to the downloaded image.
 							Texture2D tex = new Texture2D(2, 2, TextureFormat.ARGB32, false);
 							loadImage.LoadImageIntoTexture(tex);
+							loadImage.Dispose();
 							tex.name = kvp.Key;
 							// Clamp stops edge pixels from wrapping around when the image is
 							// drawn.

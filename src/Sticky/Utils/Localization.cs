@@ -362,7 +362,8 @@ namespace Sticky.Utils
                 FinishedDownload = true;
 
                 // loads from local storage instead, if files have been downloaded
-                LoadFromWebAndCache(resourcesLocation, localStorageLocation, webLocation, locale);
+                if (LocalizationUtils.GetLocalStorageTimeStamp(localStorageLocation) > localStorageTimeStamp)
+                    LoadFromWebAndCache(resourcesLocation, localStorageLocation, webLocation, locale);
             }
         }
 

@@ -31,6 +31,7 @@ namespace Sticky.Utils
 			{
 				Log(request.error);
 				result = default(T);
+				request.Dispose();
 				yield break;
 			}
 
@@ -43,6 +44,7 @@ namespace Sticky.Utils
 				Log(string.Format("Unable to parse response.\n{0}", e.ToString()));
 				result = default(T);
 			}
+			request.Dispose();
 		}
 
 		private void Log(string text)

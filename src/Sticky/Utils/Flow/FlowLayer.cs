@@ -109,6 +109,7 @@ namespace Sticky.Utils.Flow {
       Node nextNode = nodeStack.Pop();
 
       if(currentNode is FlowState && nextNode is FlowState) {
+        DisableNode(currentNode);
         ITransitionHandle handle = FlowStateTransitionableUtils.ExecuteOutro(currentNode as FlowState, coroutineService, nextNode as FlowState);
         // The switch waits until the outro allows it; the old node is fully deactivated only when
         // the outro ends.

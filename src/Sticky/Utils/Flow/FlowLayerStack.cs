@@ -30,12 +30,12 @@ namespace Sticky.Utils.Flow {
     }
 
     public YieldInstruction PushLayer(FlowLayer fl) {
-      if (currentTransition != null) throw new Exception("Unable to push layer: Allready transitioning");
+      if (IsTransitioning) throw new Exception("Unable to push layer: Allready transitioning");
       return StartCoroutine(PushLayerImpl(fl));
     }
 
     public void PopLayer() {
-      if (currentTransition != null) throw new Exception("Unable to pop layer: Allready transitioning");
+      if (IsTransitioning) throw new Exception("Unable to pop layer: Allready transitioning");
       if (instances.Count == 0) throw new Exception("Unable to pop layer: No layer to pop!");
 
       IsTransitioning = true;
