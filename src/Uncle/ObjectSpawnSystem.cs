@@ -335,7 +335,7 @@ namespace Uncle
 
 				case SpawnOrder.WeightedRandom:
 				{
-					return GetWeighetedRandomObject(route, route);
+					return GetWeightedRandomObject(route, route);
 				}
 
 				case SpawnOrder.Random:
@@ -373,7 +373,7 @@ namespace Uncle
 		/// <param name="route">Route holing the objects</param>
 		/// <param name="context">Context information</param>
 		/// <returns>Random game object from the route</returns>
-		private GameObject GetWeighetedRandomObject(Route route, UnityEngine.Object context)
+		private GameObject GetWeightedRandomObject(Route route, UnityEngine.Object context)
 		{
 			// We cap this to a max iteration count so that broken configurationets do not incapacitate the application
 			for (int cycle = 0; cycle < SPAWN_TARGET_RANDOM_MAX_CYCLES; cycle++)

@@ -69,12 +69,12 @@ namespace Sticky.GameLocalizer
 		private Texture2D LoadTexture(string location, string translation)
 		{
 			Texture2D tex = null;
-			bool db = false;
+			bool fileExists = false;
 
 			string url = string.Format("{0}{1}", location, translation);
-			db = System.IO.File.Exists(url);
+			fileExists = System.IO.File.Exists(url);
 
-			if (db)
+			if (fileExists)
 			{
 				byte[] bytes = System.IO.File.ReadAllBytes(url);
 				tex = new Texture2D(4, 4, TextureFormat.ARGB32, false);

@@ -78,10 +78,10 @@ namespace Sticky.Utils.Flow {
       }
       // Depth steps by 10 per layer: the base layer gets 10, the next 20, leaving room for state
       // prefab camera offsets.
-      int count = (instances.Count + 1) * 10;
+      int layerDepth = (instances.Count + 1) * 10;
 
       layer.EnableInteraction();
-      layer.InitializeFlow(count);
+      layer.InitializeFlow(layerDepth);
       layer.RegisterFlowLayerStack(this);
 
       foreach (Node n in layer.nodesInstance.EnumerateNodesRecursively()) {
