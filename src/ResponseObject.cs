@@ -1,6 +1,4 @@
-using System;
 using System.Collections;
-using UnityEngine;
 
 public class ResponseObject
 {
@@ -26,7 +24,7 @@ public class ResponseObject
     public static ResponseObject Create(Hashtable obj)
     {
         int intCode = int.Parse(obj["code"].ToString());
-        ResponseCode code = (ResponseCode) Enum.ToObject(typeof (ResponseCode), intCode);
+        ResponseCode code = (ResponseCode)intCode;
         string message = obj["message"].ToString();
         object data = obj["data"];
         return new ResponseObject(code, message, data);

@@ -32,7 +32,7 @@ namespace Uncle
             {
                 // 50 units, compared squared (2500). Rotation is copied rather than aimed, so all
                 // markers stay parallel to the screen.
-                var show = Vector3.SqrMagnitude(transform.position - cameraTransform.position) < 50.0f * 50.0f;
+                var show = Vector3.SqrMagnitude(transform.position - cameraTransform.position) < UPDATE_DISTANCE * UPDATE_DISTANCE;
 
                 if (show == true)
                 {

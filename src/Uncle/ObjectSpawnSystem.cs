@@ -186,7 +186,7 @@ namespace Uncle
 					{
 						// Linecast returns true when something on the mask lies between the camera
 						// and the node, so objects appear only behind cover.
-						if (Physics.Linecast(cameraPosition, node.position, (int)route.OutOfSightLayerMask) == true)
+						if (Physics.Linecast(cameraPosition, node.position, route.OutOfSightLayerMask) == true)
 						{
 							LoadObject(route, node);
 						}

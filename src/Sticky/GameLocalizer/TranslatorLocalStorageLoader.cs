@@ -69,10 +69,9 @@ namespace Sticky.GameLocalizer
 		private Texture2D LoadTexture(string location, string translation)
 		{
 			Texture2D tex = null;
-			bool fileExists = false;
 
 			string url = string.Format("{0}{1}", location, translation);
-			fileExists = System.IO.File.Exists(url);
+			bool fileExists = System.IO.File.Exists(url);
 
 			if (fileExists)
 			{
@@ -107,8 +106,7 @@ namespace Sticky.GameLocalizer
 		{
 			GameObject go = new GameObject("TranslatorLocalStorageLoader");
 			DontDestroyOnLoad(go);
-			TranslatorLocalStorageLoader tl = go.AddComponent<TranslatorLocalStorageLoader>();
-			return tl;
+			return go.AddComponent<TranslatorLocalStorageLoader>();
 		}
 	}
 }

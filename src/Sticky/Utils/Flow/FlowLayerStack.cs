@@ -69,7 +69,7 @@ namespace Sticky.Utils.Flow {
         instances.Peek().DisableInteraction();
       }
       IsTransitioning = true;
-      GameObject go = (GameObject)Instantiate(fl.gameObject);
+      GameObject go = Instantiate(fl.gameObject);
       FlowLayer layer = go.GetComponent<FlowLayer>();
 
       // Waits one frame at a time for the spawned layer to load its data before initializing.

@@ -80,7 +80,7 @@ namespace Sticky.Utils.Flow {
         // Null paths are skipped; a duplicate path throws on Add since paths are dictionary keys.
         if (path == null) continue;
         GameObject go = Resources.Load<GameObject>(path);
-        GameObject instClone = (GameObject)Instantiate(go);
+        GameObject instClone = Instantiate(go);
         visualInstances.Add(path, instClone);
 
         foreach (MonoBehaviour m in instClone.GetComponentsInChildren<MonoBehaviour>()) {
